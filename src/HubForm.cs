@@ -265,7 +265,16 @@ namespace BriviLia
                 SetState(State.Missing);
                 return;
             }
-            if (service != null && !service.HasExited) return;
+            // A service that still runs but no longer answers is ended first.
+            if (service != null && !service.HasExited)
+            {
+                try
+                {
+                    service.Kill();
+                    service.WaitForExit(3000);
+                }
+                catch { }
+            }
             SetState(State.Starting);
             startedAt = DateTime.UtcNow;
             var psi = new ProcessStartInfo(node, "\"" + entry + "\"")
