@@ -36,7 +36,7 @@ namespace BriviLia {
    // This check must come before the invalid check, because StartMode classifies "--selftest" as
    // invalid.
    if(args.Length==1&&args[0]=="--selftest") return SelfTest();
-   if(mode=="invalid"){MessageBox.Show(t[11],"BriviLia",MessageBoxButtons.OK,MessageBoxIcon.Warning);return 2;}
+   if(mode=="invalid"){MessageBox.Show(t[Texts.Invalid],"BriviLia",MessageBoxButtons.OK,MessageBoxIcon.Warning);return 2;}
    bool created;
    // The caller owns the mutex on creation, and created is false when another instance already
    // holds the name.

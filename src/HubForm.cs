@@ -89,10 +89,10 @@ namespace BriviLia
             Controls.Add(status);
             Controls.Add(hint);
 
-            openHub = MakeButton(t[5], new Rectangle(30, 388, 400, 46), true);
-            toTray = MakeButton(t[6], new Rectangle(30, 442, 196, 46), false);
-            restart = MakeButton(t[7], new Rectangle(30, 442, 196, 46), false);
-            quit = MakeButton(t[8], new Rectangle(234, 442, 196, 46), false);
+            openHub = MakeButton(t[Texts.OpenHub], new Rectangle(30, 388, 400, 46), true);
+            toTray = MakeButton(t[Texts.ToTray], new Rectangle(30, 442, 196, 46), false);
+            restart = MakeButton(t[Texts.Restart], new Rectangle(30, 442, 196, 46), false);
+            quit = MakeButton(t[Texts.Quit], new Rectangle(234, 442, 196, 46), false);
             restart.Visible = false;
 
             openHub.Click += (s, e) => OpenUrl("https://hub.example/manager");
@@ -134,7 +134,7 @@ namespace BriviLia
                 UseVisualStyleBackColor = false,
                 BackColor = Gold,
                 ForeColor = Color.Black,
-                Text = t[15]
+                Text = t[Texts.UpdateNow]
             };
             updateButton.Font = UiFont(9, FontStyle.Bold);
             updateButton.AccessibleName = updateButton.Text;
@@ -147,10 +147,10 @@ namespace BriviLia
             Controls.Add(updatePanel);
 
             var menu = new ContextMenuStrip();
-            menu.Items.Add(t[10], null, (s, e) => ShowFromTray());
-            menu.Items.Add(t[5], null, (s, e) => OpenUrl("https://hub.example/manager"));
+            menu.Items.Add(t[Texts.Show], null, (s, e) => ShowFromTray());
+            menu.Items.Add(t[Texts.OpenHub], null, (s, e) => OpenUrl("https://hub.example/manager"));
             menu.Items.Add(new ToolStripSeparator());
-            menu.Items.Add(t[8], null, (s, e) => Quit());
+            menu.Items.Add(t[Texts.Quit], null, (s, e) => Quit());
 
             tray = new NotifyIcon
             {
@@ -380,32 +380,32 @@ namespace BriviLia
         {
             state = s;
             Color c = Gold;
-            string st = t[0];
-            string hintText = t[2];
+            string st = t[Texts.Starting];
+            string hintText = t[Texts.Hint];
             switch (s)
             {
                 case State.Running:
                     c = Color.FromArgb(76, 217, 100);
-                    st = t[1];
+                    st = t[Texts.Running];
                     break;
                 case State.External:
                     c = Color.FromArgb(76, 217, 100);
-                    st = t[1];
-                    hintText = t[13];
+                    st = t[Texts.Running];
+                    hintText = t[Texts.Foreign];
                     break;
                 case State.PortBusy:
                     c = Color.FromArgb(255, 69, 58);
-                    st = t[4];
-                    hintText = t[3];
+                    st = t[Texts.Stopped];
+                    hintText = t[Texts.PortBusy];
                     break;
                 case State.Stopped:
                     c = Color.FromArgb(255, 69, 58);
-                    st = t[4];
+                    st = t[Texts.Stopped];
                     break;
                 case State.Missing:
                     c = Color.FromArgb(255, 69, 58);
-                    st = t[4];
-                    hintText = t[12];
+                    st = t[Texts.Stopped];
+                    hintText = t[Texts.Missing];
                     break;
             }
             dot.ForeColor = c;
@@ -492,7 +492,7 @@ namespace BriviLia
         {
             if (quitting || updateBusy) return;
             bool announce = !updatePanel.Visible;
-            updateLabel.Text = string.Format(t[14], version);
+            updateLabel.Text = string.Format(t[Texts.UpdateAvailable], version);
             updateButton.Visible = true;
             updateButton.Enabled = true;
             updatePanel.Visible = true;
@@ -515,7 +515,7 @@ namespace BriviLia
             if (updateBusy) return;
             updateBusy = true;
             updateButton.Enabled = false;
-            updateLabel.Text = t[16];
+            updateLabel.Text = t[Texts.UpdateLoading];
             ThreadPool.QueueUserWorkItem(_ =>
             {
                 string file = null;
@@ -537,10 +537,10 @@ namespace BriviLia
                         {
                             updateBusy = false;
                             updateButton.Enabled = true;
-                            updateLabel.Text = string.Format(t[18], code);
+                            updateLabel.Text = string.Format(t[Texts.UpdateFailed], code);
                             return;
                         }
-                        updateLabel.Text = t[17];
+                        updateLabel.Text = t[Texts.UpdateInstalling];
                         updateButton.Visible = false;
                         try
                         {
@@ -551,7 +551,7 @@ namespace BriviLia
                             updateBusy = false;
                             updateButton.Visible = true;
                             updateButton.Enabled = true;
-                            updateLabel.Text = string.Format(t[18], "START");
+                            updateLabel.Text = string.Format(t[Texts.UpdateFailed], "START");
                             return;
                         }
                         // A fresh start of this gui, without its running processes:
@@ -576,7 +576,7 @@ namespace BriviLia
             if (!trayInfoShown)
             {
                 trayInfoShown = true;
-                tray.ShowBalloonTip(4000, "BriviLia", t[9], ToolTipIcon.Info);
+                tray.ShowBalloonTip(4000, "BriviLia", t[Texts.TrayInfo], ToolTipIcon.Info);
             }
         }
 
