@@ -163,7 +163,7 @@ namespace BriviLia
 
             // A second start (Desktop icon while the app runs) passes "show" and
             // gets the open window back.
-            showEvent = new EventWaitHandle(false, EventResetMode.AutoReset, @"Local\BriviLia.App.Show");
+            showEvent = new EventWaitHandle(false, EventResetMode.AutoReset, Program.ShowEventName);
             var listener = new Thread(() =>
             {
                 while (true)
