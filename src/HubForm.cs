@@ -344,7 +344,7 @@ namespace BriviLia
                 req.ReadWriteTimeout = 1500;
                 using (var resp = (HttpWebResponse)req.GetResponse())
                 {
-                    using (var sr = new System.IO.StreamReader(resp.GetResponseStream(), Encoding.UTF8))
+                    using (var sr = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
                     {
                         return resp.StatusCode == HttpStatusCode.OK && sr.ReadToEnd().Contains("TORRIZO");
                     }

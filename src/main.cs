@@ -7,12 +7,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.IO.Compression;
-using System.Runtime.InteropServices;
-using System.Security.Cryptography;
-using System.Reflection;
-using System.Web.Script.Serialization;
-using System.Windows.Forms;
 
 namespace BriviLia
 {
