@@ -33,6 +33,7 @@ namespace BriviLia.Tests
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.IsHandleCreated).ToArray()) f.Invoke(new Action(f.Close));
             Process.Start("pkill", "-f startdienst.cjs").WaitForExit();
+            AppRun.Until(() => { var left = Process.Start("pgrep", "-f startdienst.cjs"); left.WaitForExit(); return left.ExitCode != 0; });
             Directory.Delete(source, true);
         }
 
@@ -78,6 +79,7 @@ namespace BriviLia.Tests
             var other = Process.Start(new ProcessStartInfo("node", "\"" + Path.Combine(Program.Dir, "startdienst.cjs") + "\"") { UseShellExecute = false });
             try
             {
+                AppRun.Until(() => { try { using (var client = new TcpClient()) client.Connect(IPAddress.Loopback, Program.Port); return true; } catch (SocketException) { return false; } });
                 var app = new AppRun().Window<HubForm>();
                 AppRun.Until(() => app.State == State.External);
                 Assert.AreEqual(1, app.Field<Process>("service").ExitCode);
