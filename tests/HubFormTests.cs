@@ -79,7 +79,7 @@ namespace BriviLia.Tests
             var other = Process.Start(new ProcessStartInfo("node", "\"" + Path.Combine(Program.Dir, "startdienst.cjs") + "\"") { UseShellExecute = false });
             try
             {
-                AppRun.Until(() => { try { using (var client = new TcpClient()) client.Connect(IPAddress.Loopback, Program.Port); return true; } catch (SocketException) { return false; } });
+                AppRun.Until(() => (bool)typeof(HubForm).GetMethod("Alive", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null));
                 var app = new AppRun().Window<HubForm>();
                 AppRun.Until(() => app.State == State.External);
                 Assert.AreEqual(1, app.Field<Process>("service").ExitCode);
